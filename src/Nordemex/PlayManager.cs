@@ -53,6 +53,7 @@ namespace Template.Nordemex
             this.contentManager = contentManager;
             this.avatarManager = avatarManager;
             this.sceneStateManager = sceneStateManager;
+            timer.onTimeUp.AddListener(TimeUp);
         }
 
         ////////////////////////////////////////

@@ -1,0 +1,8 @@
+namespace Template.Helpers
+{
+    [System.Serializable]
+    public class Info
+    {
+        public string description;
+    }
+}

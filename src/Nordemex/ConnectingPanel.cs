@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Template.Nordemex
+{
+    public class ConnectingPanel : MonoBehaviour
+    {
+    }
+}
