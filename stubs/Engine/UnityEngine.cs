@@ -26,13 +26,32 @@ namespace UnityEngine
                 {
                     foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
-                        object value = field.GetValue(pair.Key);
-                        field.SetValue(pair.Value, value != null && map.TryGetValue(value, out object mapped) ? mapped : value);
+                        field.SetValue(pair.Value, Copy(field.GetValue(pair.Key), map));
                     }
                 }
             }
             clone.transform.SetParent(parent);
             return (T)map[original];
+        }
+
+        /// <summary> Serializable values are copied, as Unity's serialization does; objects inside the tree are mapped to the clone's </summary>
+        private static object Copy(object value, Dictionary<object, object> map)
+        {
+            if (value == null || value is string || value.GetType().IsValueType) return value;
+            if (map.TryGetValue(value, out object mapped)) return mapped;
+            if (value is Object || value is Delegate || !value.GetType().IsSerializable) return value;
+            if (value is IList list)
+            {
+                IList listCopy = (IList)Activator.CreateInstance(value.GetType());
+                foreach (object item in list) listCopy.Add(Copy(item, map));
+                return listCopy;
+            }
+            object copy = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(value, null);
+            foreach (FieldInfo field in value.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+            {
+                field.SetValue(copy, Copy(field.GetValue(value), map));
+            }
+            return copy;
         }
 
         private static GameObject CloneTree(GameObject source, Dictionary<object, object> map)
