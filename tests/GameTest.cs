@@ -26,6 +26,7 @@ public abstract class GameTest : IDisposable
     public void Dispose()
     {
         Application.logMessageReceived -= Log;
+        Directory.Delete(Application.persistentDataPath, true);
     }
 
     private void Log(string condition, string stackTrace, LogType type)
