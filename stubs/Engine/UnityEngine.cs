@@ -422,7 +422,7 @@ namespace UnityEngine
             if (!assets.TryGetValue(path, out Object asset) || !type.IsInstanceOfType(asset))
             {
                 string file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ".json");
-                asset = type == typeof(TextAsset) ? (File.Exists(file) ? new TextAsset { name = path, text = File.ReadAllText(file) } : null) :
+                asset = type == typeof(TextAsset) ? (File.Exists(file) ? new TextAsset { text = File.ReadAllText(file) } : null) :
                         type == typeof(GameObject) ? new GameObject(path, null) :
                         (Object)Activator.CreateInstance(type);
                 if (asset == null) return null;
