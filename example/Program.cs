@@ -49,18 +49,18 @@ public static class Game
         string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 0) return;
         if (words[0] == "show") Show();
-        else if (words[0] == "wait") for (float time = 0f; time < float.Parse(words[1], CultureInfo.InvariantCulture); time += FrameTime) Engine.Frame(FrameTime);
         else
         {
             try
             {
-                Call(words[0], words.Skip(1).ToArray());
+                if (words[0] == "wait") for (float time = 0f; time < float.Parse(words[1], CultureInfo.InvariantCulture); time += FrameTime) Engine.Frame(FrameTime);
+                else Call(words[0], words.Skip(1).ToArray());
             }
             catch (Exception exception)
             {
                 Console.WriteLine("Error: " + (exception.InnerException ?? exception).Message);
             }
-            Engine.Frame(FrameTime);
+            if (words[0] != "wait") Engine.Frame(FrameTime);
         }
     }
 

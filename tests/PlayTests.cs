@@ -65,4 +65,12 @@ public class PlayTests : GameTest
         Assert.InRange(playManager.RemainingTimer(), paused - 1100, paused - 900);
         Assert.False(Find<TaskManager>().timeUpPanel.activeSelf);
     }
+
+    [Fact]
+    public void TaskCompleted_BeforeTheAnswersAreShown_NoTimeUp()
+    {
+        Run("MenuEvents.ButtonClickedInt 0", "PlayManager.TaskCompleted false", "wait 25");
+
+        Assert.False(Resolve<GameManager>().gameSession.timeUp);
+    }
 }

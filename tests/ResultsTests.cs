@@ -36,6 +36,17 @@ public class ResultsTests : GameTest
     }
 
     [Fact]
+    public void Results_Replay_PlaysTheUnitAgain_ItsAnswersStayShown()
+    {
+        Run("MenuEvents.ButtonClickedInt 0", "wait 1", "PlayManager.TaskCompleted false", "SceneStateManager.ChangeState results",
+            "MenuEvents.ButtonClicked ReplayButton", "wait 1");
+
+        Assert.Equal(SceneStates.play, State);
+        Assert.False(Panel("Results").activeSelf);
+        Assert.True(Find<AnswerItem>().gameObject.activeSelf);
+    }
+
+    [Fact]
     public void Results_WinAfterTimeUp_PlaysCompleted()
     {
         Resolve<GameManager>().gameSession.perfectLevel = false;

@@ -21,6 +21,8 @@ public class StartTests : GameTest
         Assert.False(Resolve<SoundSettings>().musicOn);
         Assert.Equal(0.3f, Find<AudioManager>().musicSource.volume);
         Assert.Contains("\"sfxOn\": true", SavedFile("GameSettings.json"));
+
+        Run("wait", "wait one");
     }
 
     [Fact]

@@ -37,6 +37,7 @@ namespace Template.Nordemex
         {
             if (enable)
             {
+                CancelInvoke("DeActivate");
                 gameObject.SetActive(enable);
                 if (answerButton != null) answerButton.image.CrossFadeAlphaFixed(1f, fadeDuration, true);
                 if (answerTxt != null) answerTxt.CrossFadeAlphaFixed(1f, fadeDuration, true);

@@ -112,6 +112,12 @@ namespace Template.Nordemex
                 ToLevelSelection();
         }
 
+        private void ReplayButtonClicked()
+        {
+            menuManager.DeActivatePanel(settings.mainPanel);
+            ChangeSceneState(SceneStates.play);
+        }
+
         public override void PlayerEvents(string eventDescription, params object[] values)
         {
             if (settings.debugOn) Debug.Log(eventDescription + ((values != null && values.Length > 0) ? values[0].ToString() : String.Empty));
@@ -163,7 +169,8 @@ namespace Template.Nordemex
         protected override MenuEvent ReturnMenuEventMethod(string description)
         {
             Debug.Log(description + " menu event");
-            return  description        == settings.okButton             ? OkButtonClicked       : null;
+            return  description        == settings.replayButton         ? ReplayButtonClicked   :
+                    description        == settings.okButton             ? OkButtonClicked       : null;
         }
     }
 }

@@ -52,6 +52,7 @@ namespace Template.Nordemex
 
         public void ClearCurrentTask()
         {
+            CancelInvoke(nameof(TaskUIShown));
             playManager.StopTimer();
 
             foreach (AnswerItem answerItem in answerItems)

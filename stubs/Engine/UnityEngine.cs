@@ -258,6 +258,11 @@ namespace UnityEngine
         {
             SceneManager.GetActiveScene().invokes.Add((this, methodName, Time.time + time));
         }
+
+        public void CancelInvoke(string methodName)
+        {
+            SceneManager.GetActiveScene().invokes.RemoveAll(invoke => invoke.target == this && invoke.method == methodName);
+        }
     }
 
     public class SpriteRenderer : Component
