@@ -66,7 +66,7 @@ namespace Template.Helpers
             }
         }
 
-        public string ReturnMenuItemTextstring(string description)
+        public string ReturnMenuItemText(string description)
         {
             MenuPanelItem item = ReturnMenuItem(description);
 
